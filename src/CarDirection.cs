@@ -1,0 +1,1 @@
+public enum CarDirection { Right, Left, Normal, Static }
