@@ -208,9 +208,9 @@ public class GameGUI : MonoBehaviour
 			}
 			if (BoostBarsCount > 6)
 			{
-				// The multiplier counts groups of six, rounded up, e.g. 13 charges gives 13/6+1 =
-				// 3, shown as "3x". Exact multiples overshoot: 12 charges gives "3x".
-				int num = BoostBarsCount / 6 + 1;
+				// The multiplier counts groups of six, rounded up, e.g. 13 charges gives "3x" and
+				// 12 gives "2x".
+				int num = (BoostBarsCount + 5) / 6;
 				BoostCountText = RuntimeServices.op_Addition(num, "x");
 			}
 			else if (BoostBarsCount > 0 && BoostBarsCount <= 6)
@@ -446,7 +446,7 @@ public class GameGUI : MonoBehaviour
 				}
 				if (BoostBarsCount > 6)
 				{
-					int num = BoostBarsCount / 6 + 1;
+					int num = (BoostBarsCount + 5) / 6;
 					BoostCountText = RuntimeServices.op_Addition(num, "x");
 				}
 				else if (BoostBarsCount > 0 && BoostBarsCount <= 6)

@@ -457,6 +457,13 @@ public class PlayerBike_Script : MonoBehaviour{
 				startPosition = (int)transform.position.z;
 			}
 		}
+		disForSideCars = (int)(transform.position.z - startPosForSideCars);
+		if(disForSideCars > 300)
+		{
+			disForSideCars = 0;
+			placeVehicleOnSides();
+			startPosForSideCars = (int)transform.position.z;
+		}
 	}
 	
 	public virtual void FixedUpdate(){

@@ -47,8 +47,7 @@ public class TruckAIScript : MonoBehaviour {
         startPoint = mTransform.position.z;
         bike = GameObject.Find(GameControl.PlayerBike);
         LastNotedTime = Time.time;
-        // Looks up GameGUI on "Controller", while the car uses "Canvas".
-        GUIScript = (GameGUI)GameObject.Find("Controller").GetComponent("GameGUI");
+        GUIScript = (GameGUI)GameObject.Find("Canvas").GetComponent("GameGUI");
     }
 
     // Update is called once per frame
