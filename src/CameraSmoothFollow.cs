@@ -10,7 +10,7 @@ public class CameraSmoothFollow : MonoBehaviour {
     public float height = 5;
     public float distance = 10;
     public float TransformPosZ = 0;
-    public float damping = 3;
+    private float damping = 3;
 
     public virtual void LateUpdate()
     {

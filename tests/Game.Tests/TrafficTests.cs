@@ -13,9 +13,10 @@ public class TrafficTests
         AccordAIScript turning = Play.Place("CarInstanceScripts1", LeftLane, 200, CarDirection.Right);
         AccordAIScript straight = Play.Place("CarInstanceScripts2", LeftLane, 200, CarDirection.Normal);
         AccordAIScript parked = Play.Place("CarInstanceScripts3", 268, 200, CarDirection.Static);
-        float start = straight.transform.position.z;
+        float start = straight.transform.position.z, truck = Scene.Truck.transform.position.z;
         Scene.Run(1.5f);
         Assert.Equal(start + GameControl.aiSpeedLimit * 1.5f, straight.transform.position.z, 0);
+        Assert.Equal(truck + GameControl.aiSpeedLimit * 1.5f, Scene.Truck.transform.position.z, 0);
         Assert.Equal(LeftLane, turning.transform.position.x);
         Scene.Run(4);
         Assert.InRange(turning.transform.eulerAngles.y, 0.5f, 5);
