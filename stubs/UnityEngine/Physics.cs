@@ -66,7 +66,7 @@ namespace UnityEngine
         const float TurnRate = 0.05f;
         internal static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
 
-        static IEnumerable<T> Live<T>() where T : Component =>
+        static List<T> Live<T>() where T : Component =>
             Engine.objects.Where(g => g.activeInHierarchy && g.inScene).SelectMany(g => g.components.OfType<T>()).ToList();
 
         internal static void Step(float dt)
@@ -77,7 +77,7 @@ namespace UnityEngine
                 body.velocity = body.velocity * Mathf.Clamp01(1 - body.drag * dt);
                 body.transform.position += body.velocity * dt;
             }
-            List<BoxCollider> boxes = Live<BoxCollider>().ToList();
+            List<BoxCollider> boxes = Live<BoxCollider>();
             List<Rigidbody> bodies = boxes.Select(BodyOf).ToList();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             for (int i = 0; i < boxes.Count; i++)
