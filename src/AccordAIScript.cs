@@ -58,11 +58,11 @@ public class AccordAIScript : MonoBehaviour {
 
     // Update is called once per frame
     public virtual void Update () {
-        // Elapsed time is rounded to tenths, so the blink toggles only on a frame that lands
-        // roughly 0.45 to 0.55 s after the last toggle, e.g. 0.52 rounds to 0.5.
+        // Elapsed time is rounded to tenths, so the blink toggles on the first frame that lands
+        // 0.45 s or more after the last toggle, e.g. 0.46 rounds to 0.5.
         float myTime = Time.time - LastNotedTime;
         myTime = Mathf.Round(myTime * 10) / 10;
-        if (myTime == 0.5f && transform.tag == "AICars"){
+        if (myTime >= 0.5f && transform.tag == "AICars"){
             LastNotedTime = Time.time;
             // Off phase: Right and Left switch off only their own side; Normal changes nothing.
             if (Indicators){ // Switch off indicator
@@ -98,8 +98,6 @@ public class AccordAIScript : MonoBehaviour {
                 state.speed = 1; // Rotate the tyres with time
             }
 
-            // startPoint is taken in Start only and setPosition keeps it, so a reused car measures
-            // from its first position.
             distanceCovered = mTransform.position.z - startPoint;
             if (!turned && distanceCovered >= GameControl.distanceToCover){
                 switch (carPosition) {
@@ -152,12 +150,13 @@ public class AccordAIScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// Call after placing the car: the lane totals are taken from its current x.
+    /// Call after placing the car: the start point and lane totals are taken from where it stands.
     /// </summary>
     public virtual void setPosition(CarDirection position)
     {
         if (!mTransform.gameObject.activeSelf) mTransform.gameObject.SetActive(true);
         turned = false; SpeedAdded = false;
+        startPoint = mTransform.position.z;
         LastNotedTime = Time.time;
         if (transform.tag == "AICars"){
             Indicators = false;

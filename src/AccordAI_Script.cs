@@ -49,7 +49,6 @@ public class AccordAI_Script : MonoBehaviour {
         startPoint = _transform.position.z;
         bike = GameObject.Find(GameControl.PlayerBike);
 
-        // Lane totals are taken here only; setPosition does not recompute them.
         TotalDistanceRight = Mathf.Abs(TrackRightPos - _transform.position.x);
         TotalDistanceLeft = Mathf.Abs(TrackLeftPos - _transform.position.x);
     }
@@ -135,6 +134,9 @@ public class AccordAI_Script : MonoBehaviour {
         // Reset zeroes inputTorque, so it must run before the torque is restored.
         Reset();
         inputTorque = 50; carPosition = position;
+        turned = false; inputSteer = 0; startPoint = _transform.position.z;
+        TotalDistanceRight = Mathf.Abs(TrackRightPos - _transform.position.x);
+        TotalDistanceLeft = Mathf.Abs(TrackLeftPos - _transform.position.x);
         if (!gameObject.activeSelf) gameObject.SetActive(true);
         activated = false;
     }

@@ -52,11 +52,11 @@ public class TruckAIScript : MonoBehaviour {
 
     // Update is called once per frame
     public virtual void Update () {
-        // Rounded to tenths: toggles only on a frame that lands roughly 0.45 to 0.55 s after the
-        // last toggle.
+        // Rounded to tenths: toggles on the first frame that lands 0.45 s or more after the last
+        // toggle.
         float myTime = Time.time - LastNotedTime;
         myTime = Mathf.Round(myTime * 10) / 10;
-        if (myTime == 0.5f){
+        if (myTime >= 0.5f){
             LastNotedTime = Time.time;
             // Off phase: only the side being signalled is switched off.
             if (Indicators){ // Switch off indicator
@@ -93,8 +93,6 @@ public class TruckAIScript : MonoBehaviour {
                 state.speed = 1; // Rotate the tyres with time
             }
 
-            // startPoint comes from Start only, so a reused truck measures from its first
-            // position.
             distanceCovered = mTransform.position.z - startPoint;
             if (!turned && distanceCovered >= GameControl.distanceToCover)
             {
@@ -145,12 +143,13 @@ public class TruckAIScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// Call after placing the truck; the lane totals come from its current x.
+    /// Call after placing the truck; the start point and lane totals come from where it stands.
     /// </summary>
     public virtual void setPosition(CarDirection position)
     {
         if (!mTransform.gameObject.activeSelf) mTransform.gameObject.SetActive(true);
         turned = false; SpeedAdded = false;
+        startPoint = mTransform.position.z;
         LastNotedTime = Time.time;
         Indicators = false;
         TmRightIndicator.renderer.enabled = false; TmLeftIndicator.renderer.enabled = false;

@@ -57,6 +57,11 @@ public class TrafficTests
         Assert.Equal(CarDirection.Left, car.carPosition);
         Assert.False(Play.Lit(car, "RightIndicator") || Play.Lit(car, "LeftIndicator"));
         Assert.Equal(258.6216f - LeftLane, Play.Get<float>(car, "TotalDistanceLeft"), 3);
+        Scene.Truck.transform.position += new Vector3(0, 0, 300);
+        Scene.Truck.GetComponent<TruckAIScript>().setPosition(CarDirection.Right);
+        Play.Frame();
+        Assert.Equal(0, car.transform.eulerAngles.y);
+        Assert.Equal(0, Scene.Truck.transform.eulerAngles.y);
     }
 
     [Fact]
@@ -121,5 +126,9 @@ public class TrafficTests
         Scene.Car.transform.position = Scene.Bike.transform.position - new Vector3(0, 0, GameControl.destroyAfterDistance + 5);
         Play.Frame();
         Assert.False(Scene.Car.activeSelf);
+        Scene.Car.transform.position = new Vector3(259.23f, -39.98f, Scene.Bike.transform.position.z + 200);
+        car.setPosition(CarDirection.Left);
+        Scene.Run(10);
+        Assert.True(Scene.Car.transform.position.x < 251);
     }
 }
