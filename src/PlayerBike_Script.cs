@@ -601,10 +601,8 @@ public class PlayerBike_Script : MonoBehaviour{
 			HighwayTrack3.transform.position = HighwayTrack1.transform.position;
 			float Temp_Z = HighwayTrack3.transform.position.z + 1097.2f;
 			Vector3 Temp_v = HighwayTrack3.transform.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			HighwayTrack3.transform.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			HighwayTrack3.transform.position = Temp_v;
 			SetTrackElements((int)HighwayTrack3.transform.position.z);
 		}
 		else if(!Track2Placed && BikePosZ >= Track2Start + 100 && BikePosZ <= Track2Start + 150)
@@ -616,10 +614,8 @@ public class PlayerBike_Script : MonoBehaviour{
 			HighwayTrack1.transform.position = HighwayTrack2.transform.position;
 			float Temp_Z = HighwayTrack1.transform.position.z + 1097.2f;
 			Vector3 Temp_v = HighwayTrack1.transform.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			HighwayTrack1.transform.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			HighwayTrack1.transform.position = Temp_v;
 			SetTrackElements((int)HighwayTrack1.transform.position.z);
 		}
 		else if(!Track3Placed && BikePosZ >= Track3Start + 100 && BikePosZ <= Track3Start + 150)
@@ -631,10 +627,8 @@ public class PlayerBike_Script : MonoBehaviour{
 			HighwayTrack2.transform.position = HighwayTrack3.transform.position;
 			float Temp_Z = HighwayTrack2.transform.position.z + 1097.2f;
 			Vector3 Temp_v = HighwayTrack2.transform.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			HighwayTrack2.transform.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			HighwayTrack2.transform.position = Temp_v;
 			SetTrackElements((int)HighwayTrack2.transform.position.z);
 		}
 	}
@@ -653,83 +647,65 @@ public class PlayerBike_Script : MonoBehaviour{
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmBridge.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			TmBridge.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			TmBridge.position = Temp_v;
 		}
 		else if(temp == 2)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmBanner.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			TmBanner.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			TmBanner.position = Temp_v;
 			rNum = Random.Range(1, 4);
 		}
 		else if(temp == 3)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmSpeedLimit.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			TmSpeedLimit.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			TmSpeedLimit.position = Temp_v;
 		}
 		else if(temp == 4)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmMooseWarning.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			TmMooseWarning.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			TmMooseWarning.position = Temp_v;
 		}
 		else if(temp == 5)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmWoodFences.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			TmWoodFences.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			TmWoodFences.position = Temp_v;
 		}
 		else if(temp == 6)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmMooseWarning.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			TmMooseWarning.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			TmMooseWarning.position = Temp_v;
 		}
 		else if(temp == 7)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmWoodFencesRight.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			TmWoodFencesRight.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			TmWoodFencesRight.position = Temp_v;
 		}
 		else if(temp == 8)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmMooseWarningRight.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			TmMooseWarningRight.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			TmMooseWarningRight.position = Temp_v;
 		}
 		else if(temp == 9)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmSpeedLimitRight.position;
-			float _tempZ;
-			Temp_v.z = _tempZ = Temp_Z;
-			Vector3 _tempVc3;
-			TmSpeedLimitRight.position = _tempVc3 = Temp_v;
+			Temp_v.z = Temp_Z;
+			TmSpeedLimitRight.position = Temp_v;
 		}
 	}
 	
@@ -1016,13 +992,10 @@ public class PlayerBike_Script : MonoBehaviour{
 		float newZ = Mathf.LerpAngle(transform.rotation.eulerAngles.z, steerAngle, 5 * Time.deltaTime); 
 		//Quaternion find current Angle of the players falling over L - R = Z 
 		Quaternion newRot = transform.rotation;
-		Vector3 rotationVector2 = newRot.eulerAngles;
-		float _tempZ;
-		rotationVector2.z = _tempZ = newZ;
-		Vector3 _tempRotationVector;
-		newRot.eulerAngles = _tempRotationVector = rotationVector2;  //assigns euler angle to rotation
-		Quaternion _tempNewRot;
-		transform.rotation = _tempNewRot = newRot;//assign it to this objects rotation
+		Vector3 rotationVector = newRot.eulerAngles;
+		rotationVector.z = newZ;
+		newRot.eulerAngles = rotationVector;  //assigns euler angle to rotation
+		transform.rotation = newRot;//assign it to this objects rotation
 		// Device tilt takes priority; the keyboard axis is used only when acceleration.x is
 		// exactly 0.
 		if(Input.GetAxis("Horizontal") < 0 || Input.GetAxis("Horizontal") > 0 || Input.acceleration.x < 0 || Input.acceleration.x > 0)
