@@ -641,16 +641,15 @@ public class PlayerBike_Script : MonoBehaviour{
 		// The integer overload excludes the upper bound, so values are 1..9 and each branch below
 		// can be chosen.
 		int TrackElement = Random.Range(1, 10);
-		int temp = TrackElement;
 		int rNum = 0;
-		if(temp == 1)
+		if(TrackElement == 1)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmBridge.position;
 			Temp_v.z = Temp_Z;
 			TmBridge.position = Temp_v;
 		}
-		else if(temp == 2)
+		else if(TrackElement == 2)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmBanner.position;
@@ -658,49 +657,49 @@ public class PlayerBike_Script : MonoBehaviour{
 			TmBanner.position = Temp_v;
 			rNum = Random.Range(1, 4);
 		}
-		else if(temp == 3)
+		else if(TrackElement == 3)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmSpeedLimit.position;
 			Temp_v.z = Temp_Z;
 			TmSpeedLimit.position = Temp_v;
 		}
-		else if(temp == 4)
+		else if(TrackElement == 4)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmMooseWarning.position;
 			Temp_v.z = Temp_Z;
 			TmMooseWarning.position = Temp_v;
 		}
-		else if(temp == 5)
+		else if(TrackElement == 5)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmWoodFences.position;
 			Temp_v.z = Temp_Z;
 			TmWoodFences.position = Temp_v;
 		}
-		else if(temp == 6)
+		else if(TrackElement == 6)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmMooseWarning.position;
 			Temp_v.z = Temp_Z;
 			TmMooseWarning.position = Temp_v;
 		}
-		else if(temp == 7)
+		else if(TrackElement == 7)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmWoodFencesRight.position;
 			Temp_v.z = Temp_Z;
 			TmWoodFencesRight.position = Temp_v;
 		}
-		else if(temp == 8)
+		else if(TrackElement == 8)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmMooseWarningRight.position;
 			Temp_v.z = Temp_Z;
 			TmMooseWarningRight.position = Temp_v;
 		}
-		else if(temp == 9)
+		else if(TrackElement == 9)
 		{
 			int Temp_Z = PositionZ + 10;
 			Vector3 Temp_v = TmSpeedLimitRight.position;
@@ -718,7 +717,6 @@ public class PlayerBike_Script : MonoBehaviour{
 		BikePosZ = (long)_transform.position.z;
 		int randomNum;
 		randomNum = 0;
-		int randomTextureNumber;
 		// Values 1..7: 1..4 pick a bike pool and are handled by this switch, 5..7 pick a car pool
 		// and are handled by the second switch.
 		int vehicleType = Random.Range(1, 8);
@@ -731,18 +729,17 @@ public class PlayerBike_Script : MonoBehaviour{
 			// Values 1..3: 1 and 2 use the left lane with Normal or Right direction, 3 uses the
 			// right lane with Left direction.
 			randomNum = Random.Range(1, 4);
-			randomTextureNumber = randomNum;
-			if(randomTextureNumber == 1)
+			if(randomNum == 1)
 			{
 				BikeInstances1[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts1[carCount].setPosition(CarDirection.Normal);
 			}
-			else if(randomTextureNumber == 2)
+			else if(randomNum == 2)
 			{
 				BikeInstances1[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts1[carCount].setPosition(CarDirection.Right);
 			}
-			else if(randomTextureNumber == 3)
+			else if(randomNum == 3)
 			{
 				BikeInstances1[carCount].transform.position = new Vector3(CarPosRight, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts1[carCount].setPosition(CarDirection.Left);
@@ -754,18 +751,17 @@ public class PlayerBike_Script : MonoBehaviour{
 			if(carCount == numOfObjects)
 				carCount = 0;
 			randomNum = Random.Range(1, 4);
-			randomTextureNumber = randomNum;
-			if(randomTextureNumber == 1)
+			if(randomNum == 1)
 			{
 				BikeInstances2[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts2[carCount].setPosition(CarDirection.Normal);
 			}
-			else if(randomTextureNumber == 2)
+			else if(randomNum == 2)
 			{
 				BikeInstances2[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts2[carCount].setPosition(CarDirection.Right);
 			}
-			else if(randomTextureNumber == 3)
+			else if(randomNum == 3)
 			{
 				BikeInstances2[carCount].transform.position = new Vector3(CarPosRight, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts2[carCount].setPosition(CarDirection.Left);
@@ -777,18 +773,17 @@ public class PlayerBike_Script : MonoBehaviour{
 			if(carCount == numOfObjects)
 				carCount = 0;
 			randomNum = Random.Range(1, 4);
-			randomTextureNumber = randomNum;
-			if(randomTextureNumber == 1)
+			if(randomNum == 1)
 			{
 				BikeInstances3[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts3[carCount].setPosition(CarDirection.Normal);
 			}
-			else if(randomTextureNumber == 2)
+			else if(randomNum == 2)
 			{
 				BikeInstances3[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts3[carCount].setPosition(CarDirection.Right);
 			}
-			else if(randomTextureNumber == 3)
+			else if(randomNum == 3)
 			{
 				BikeInstances3[carCount].transform.position = new Vector3(CarPosRight, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts3[carCount].setPosition(CarDirection.Left);
@@ -800,18 +795,17 @@ public class PlayerBike_Script : MonoBehaviour{
 			if(carCount == numOfObjects)
 				carCount = 0;
 			randomNum = Random.Range(1, 4);
-			randomTextureNumber = randomNum;
-			if(randomTextureNumber == 1)
+			if(randomNum == 1)
 			{
 				BikeInstances4[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts4[carCount].setPosition(CarDirection.Normal);
 			}
-			else if(randomTextureNumber == 2)
+			else if(randomNum == 2)
 			{
 				BikeInstances4[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts4[carCount].setPosition(CarDirection.Right);
 			}
-			else if(randomTextureNumber == 3)
+			else if(randomNum == 3)
 			{
 				BikeInstances4[carCount].transform.position = new Vector3(CarPosRight, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				BikeInstanceScripts4[carCount].setPosition(CarDirection.Left);
@@ -825,19 +819,17 @@ public class PlayerBike_Script : MonoBehaviour{
 			if(carCount == numOfObjects)
 				carCount = 0;
 			randomNum = Random.Range(1, 4);
-			int x1;
-			x1 = randomNum;
-			if(x1 == 1)
+			if(randomNum == 1)
 			{
 				CarInstances1[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				CarInstanceScripts1[carCount].setPosition(CarDirection.Normal);
 			}
-			else if(x1 == 2)
+			else if(randomNum == 2)
 			{
 				CarInstances1[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				CarInstanceScripts1[carCount].setPosition(CarDirection.Right);
 			}
-			else if(x1 == 3)
+			else if(randomNum == 3)
 			{
 				CarInstances1[carCount].transform.position = new Vector3(CarPosRight, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				CarInstanceScripts1[carCount].setPosition(CarDirection.Left);
@@ -849,19 +841,17 @@ public class PlayerBike_Script : MonoBehaviour{
 			if(carCount == numOfObjects)
 				carCount = 0;
 			randomNum = Random.Range(1, 4);
-			int x2;
-			x2 = randomNum;
-			if(x2 == 1)
+			if(randomNum == 1)
 			{
 				CarInstances2[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				CarInstanceScripts2[carCount].setPosition(CarDirection.Normal);
 			}
-			else if(x2 == 2)
+			else if(randomNum == 2)
 			{
 				CarInstances2[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				CarInstanceScripts2[carCount].setPosition(CarDirection.Right);
 			}
-			else if(x2 == 3)
+			else if(randomNum == 3)
 			{
 				CarInstances2[carCount].transform.position = new Vector3(CarPosRight, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				CarInstanceScripts2[carCount].setPosition(CarDirection.Left);
@@ -873,19 +863,17 @@ public class PlayerBike_Script : MonoBehaviour{
 			if(carCount == numOfObjects)
 				carCount = 0;
 			randomNum = Random.Range(1, 4);
-			int x3;
-			x3 = randomNum;
-			if(x3 == 1)
+			if(randomNum == 1)
 			{
 				CarInstances3[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				CarInstanceScripts3[carCount].setPosition(CarDirection.Normal);
 			}
-			else if(x3 == 2)
+			else if(randomNum == 2)
 			{
 				CarInstances3[carCount].transform.position = new Vector3(CarPosLeft, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				CarInstanceScripts3[carCount].setPosition(CarDirection.Right);
 			}
-			else if(x3 == 3)
+			else if(randomNum == 3)
 			{
 				CarInstances3[carCount].transform.position = new Vector3(CarPosRight, CarPosY, (int)(BikePosZ + 0 + GapBetweenCars));
 				CarInstanceScripts3[carCount].setPosition(CarDirection.Left);
@@ -904,7 +892,6 @@ public class PlayerBike_Script : MonoBehaviour{
 		BikePosZ = (long)_transform.position.z;
 		int randomNum;
 		randomNum = 0;
-		int randomTextureNumber;
 		switch (Random.Range(1, 5))
 		{
 		case 1:
@@ -912,13 +899,12 @@ public class PlayerBike_Script : MonoBehaviour{
 				carCount = 0;
 			// Values 1..2: 1 is the right edge, 2 the left edge.
 			randomNum = Random.Range(1, 3);
-			randomTextureNumber = randomNum;
-			if(randomTextureNumber == 1)
+			if(randomNum == 1)
 			{
 				BikeInstances1[carCount].transform.position = new Vector3(CarPosRightEdge, CarPosY, (int)(BikePosZ + 300));
 				BikeInstanceScripts1[carCount].setPosition(CarDirection.Static);
 			}
-			else if(randomTextureNumber == 2)
+			else if(randomNum == 2)
 			{
 				BikeInstances1[carCount].transform.position = new Vector3(CarPosLeftEdge, CarPosY, (int)(BikePosZ + 300));
 				BikeInstanceScripts1[carCount].setPosition(CarDirection.Static);
@@ -930,13 +916,12 @@ public class PlayerBike_Script : MonoBehaviour{
 			if(carCount == numOfObjects)
 				carCount = 0;
 			randomNum = Random.Range(1, 3);
-			randomTextureNumber = randomNum;
-			if(randomTextureNumber == 1)
+			if(randomNum == 1)
 			{
 				BikeInstances2[carCount].transform.position = new Vector3(CarPosRightEdge, CarPosY, (int)(BikePosZ + 300));
 				BikeInstanceScripts2[carCount].setPosition(CarDirection.Static);
 			}
-			else if(randomTextureNumber == 2)
+			else if(randomNum == 2)
 			{
 				BikeInstances2[carCount].transform.position = new Vector3(CarPosLeftEdge, CarPosY, (int)(BikePosZ + 300));
 				BikeInstanceScripts2[carCount].setPosition(CarDirection.Static);
@@ -948,14 +933,12 @@ public class PlayerBike_Script : MonoBehaviour{
 			if(carCount == numOfObjects)
 				carCount = 0;
 			randomNum = Random.Range(1, 3);
-			int x1;
-			x1 = randomNum;
-			if(x1 == 1)
+			if(randomNum == 1)
 			{
 				BikeInstances3[carCount].transform.position = new Vector3(CarPosRightEdge, CarPosY, (int)(BikePosZ + 300));
 				BikeInstanceScripts3[carCount].setPosition(CarDirection.Static);
 			}
-			else if(x1 == 2)
+			else if(randomNum == 2)
 			{
 				BikeInstances3[carCount].transform.position = new Vector3(CarPosLeftEdge, CarPosY, (int)(BikePosZ + 300));
 				BikeInstanceScripts3[carCount].setPosition(CarDirection.Static);
@@ -967,14 +950,12 @@ public class PlayerBike_Script : MonoBehaviour{
 			if(carCount == numOfObjects)
 				carCount = 0;
 			randomNum = Random.Range(1, 3);
-			int x2;
-			x2 = randomNum;
-			if(x2 == 1)
+			if(randomNum == 1)
 			{
 				BikeInstances4[carCount].transform.position = new Vector3(CarPosRightEdge, CarPosY, (int)(BikePosZ + 300));
 				BikeInstanceScripts4[carCount].setPosition(CarDirection.Static);
 			}
-			else if(x2 == 2)
+			else if(randomNum == 2)
 			{
 				BikeInstances4[carCount].transform.position = new Vector3(CarPosLeftEdge, CarPosY, (int)(BikePosZ + 300));
 				BikeInstanceScripts4[carCount].setPosition(CarDirection.Static);
