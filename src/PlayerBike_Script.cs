@@ -190,7 +190,7 @@ public class PlayerBike_Script : MonoBehaviour{
 		}
 		mainCamera = GameObject.Find("Camera");
 		cameraScript = (CameraSmoothFollow)mainCamera.transform.GetComponent("CameraSmoothFollow");
-		PlayerScript = (PlayerBike_Script)transform.transform.GetComponent("PlayerBike_Script");
+		PlayerScript = (PlayerBike_Script)transform.GetComponent("PlayerBike_Script");
 		wheelColliders = transform.GetComponent("WheelColliders");
 		// HARLEYVROD_RED sets CenterOfMassValue to 0 explicitly; the other bikes keep the field
 		// default.
@@ -343,11 +343,11 @@ public class PlayerBike_Script : MonoBehaviour{
 				if(_transform.animation.IsPlaying("RearWheeling"))
 				{
 					TmCharacter.animation.Play("RearWheelingUp");
-					foreach (AnimationState state2 in TmCharacter.animation){
-						state2.speed = 0.2f;
+					foreach (AnimationState state in TmCharacter.animation){
+						state.speed = 0.2f;
 					}
-					foreach (AnimationState state3 in _transform.animation){
-						state3.speed = 0.2f;
+					foreach (AnimationState state in _transform.animation){
+						state.speed = 0.2f;
 					}
 					scriptFrontWheel.enabled = false;
 					TmFrontWheel.Rotate(Vector3.left, 10);
@@ -360,8 +360,8 @@ public class PlayerBike_Script : MonoBehaviour{
 				
 			case PlayerBikes.HARLEYVROD_DEF:
 				TmCharacter.animation.Play("Stunt");
-				foreach (AnimationState state4 in TmCharacter.animation){
-					state4.speed = 0.3f;
+				foreach (AnimationState state in TmCharacter.animation){
+					state.speed = 0.3f;
 				}
 				break;
 				
@@ -568,8 +568,8 @@ public class PlayerBike_Script : MonoBehaviour{
 		rigidbody.velocity = new Vector3(10, 2, CurrentSpeed * 0.3f); //This is used to make the bike swings to left and right
 		rigidbody.centerOfMass = new Vector3(0, 2, 0);
 		//Creating a "heavy" car for forcing the crash
-		transform.transform.rigidbody.mass = 10000;
-		transform.transform.rigidbody.AddForce(new Vector3(90, 2000, 2)); 
+		rigidbody.mass = 10000;
+		rigidbody.AddForce(new Vector3(90, 2000, 2)); 
 		
 		//We get rid of all the wheel colliders because we want the wheels to keep spinning
 		Destroy(wheelColliders);
@@ -1038,8 +1038,5 @@ public class PlayerBike_Script : MonoBehaviour{
 			}
 			CurrentGear = AppropriateGear;
 		}
-	}
-	
-	public virtual void Main(){
 	}
 }
