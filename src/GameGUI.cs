@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -120,26 +119,26 @@ public class GameGUI : MonoBehaviour
 		// The boost HUD sits near the bottom right corner and is sized from the screen width, so
 		// its proportions stay the same on every aspect ratio. The inner rects are fractions of
 		// its width.
-		BoostHudRect = new Rect(w - 0.26f * (float)w, (float)h - 0.34f * (float)w, 0.25f * (float)w, 0.28f * (float)w);
-		int num = (int)BoostHudRect.width;
-		BoostLabelRect = new Rect(0.78f * (float)num, (float)num * 0.005f, 0.12f * (float)num, 0.11f * (float)num);
-		BoostBtnTexRect = new Rect(0.72f * (float)num, (float)num * 0.12f, 0.2f * (float)num, 0.85f * (float)num);
-		BoostBtnRect = new Rect(0.765f * (float)num, 0.86f * (float)num, 0.11f * (float)num, 0.08f * (float)num);
-		BoostDot1Rect = new Rect(0.785f * (float)num, 0.73f * (float)num, 0.065f * (float)num, 0.1f * (float)num);
-		BoostDot2Rect = new Rect(0.785f * (float)num, 0.62f * (float)num, 0.065f * (float)num, 0.1f * (float)num);
-		BoostDot3Rect = new Rect(0.785f * (float)num, 0.51f * (float)num, 0.065f * (float)num, 0.1f * (float)num);
-		BoostDot4Rect = new Rect(0.785f * (float)num, 0.4f * (float)num, 0.065f * (float)num, 0.1f * (float)num);
-		BoostDot5Rect = new Rect(0.785f * (float)num, 0.29f * (float)num, 0.065f * (float)num, 0.1f * (float)num);
-		BoostDot6Rect = new Rect(0.785f * (float)num, 0.18f * (float)num, 0.065f * (float)num, 0.1f * (float)num);
+		BoostHudRect = new Rect(w - 0.26f * w, h - 0.34f * w, 0.25f * w, 0.28f * w);
+		int hudWidth = (int)BoostHudRect.width;
+		BoostLabelRect = new Rect(0.78f * hudWidth, hudWidth * 0.005f, 0.12f * hudWidth, 0.11f * hudWidth);
+		BoostBtnTexRect = new Rect(0.72f * hudWidth, hudWidth * 0.12f, 0.2f * hudWidth, 0.85f * hudWidth);
+		BoostBtnRect = new Rect(0.765f * hudWidth, 0.86f * hudWidth, 0.11f * hudWidth, 0.08f * hudWidth);
+		BoostDot1Rect = new Rect(0.785f * hudWidth, 0.73f * hudWidth, 0.065f * hudWidth, 0.1f * hudWidth);
+		BoostDot2Rect = new Rect(0.785f * hudWidth, 0.62f * hudWidth, 0.065f * hudWidth, 0.1f * hudWidth);
+		BoostDot3Rect = new Rect(0.785f * hudWidth, 0.51f * hudWidth, 0.065f * hudWidth, 0.1f * hudWidth);
+		BoostDot4Rect = new Rect(0.785f * hudWidth, 0.4f * hudWidth, 0.065f * hudWidth, 0.1f * hudWidth);
+		BoostDot5Rect = new Rect(0.785f * hudWidth, 0.29f * hudWidth, 0.065f * hudWidth, 0.1f * hudWidth);
+		BoostDot6Rect = new Rect(0.785f * hudWidth, 0.18f * hudWidth, 0.065f * hudWidth, 0.1f * hudWidth);
 		BoostBtnTex = Resources.Load("Boost") as Texture;
 		BoostBtnSelectedTex = Resources.Load("BoostSelected") as Texture;
 		BoostDot1Tex = Resources.Load("BoostDot1") as Texture;
 		SliderBG = Resources.Load("SliderBG") as Texture;
 		mainCamera = GameObject.Find("Camera");
 		cameraScript = (CameraSmoothFollow)mainCamera.transform.GetComponent("CameraSmoothFollow");
-		DollarRect = new LTRect(0.5f * (float)w, 0.5f * (float)h, 0.2f * (float)w, 0.1f * (float)w);
-		DollarRect2 = new LTRect(0.5f * (float)w, 0.5f * (float)h, 0.2f * (float)w, 0.1f * (float)w);
-		DollarRect3 = new LTRect(0.5f * (float)w, 0.3f * (float)h, 0.2f * (float)w, 0.1f * (float)w);
+		DollarRect = new LTRect(0.5f * w, 0.5f * h, 0.2f * w, 0.1f * w);
+		DollarRect2 = new LTRect(0.5f * w, 0.5f * h, 0.2f * w, 0.1f * w);
+		DollarRect3 = new LTRect(0.5f * w, 0.3f * h, 0.2f * w, 0.1f * w);
 	}
 
 	/// <summary>
@@ -153,18 +152,13 @@ public class GameGUI : MonoBehaviour
 			StartCoroutine(BikeCrashed());
 		}
 		currentSpeed = (int)target.transform.rigidbody.velocity.magnitude;
-		Touch[] touches = Input.touches;
-		for (int i = 0; i < touches.Length; i++)
+		foreach (Touch touch in Input.touches)
 		{
-			Touch touch = touches[i];
 			if (touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled)
 			{
-				float x = touch.position.x;
 				// Touch coordinates start at the bottom left, while GUI rects start at the top
 				// left, so y is flipped before the hit test against BoostHudRect.
-				float y = Screen.height;
-				Vector2 position = touch.position;
-				Vector2 point = new Vector2(x, y - position.y);
+				Vector2 point = new Vector2(touch.position.x, Screen.height - touch.position.y);
 				if (BoostHudRect.Contains(point))
 				{
 					GameControl.isBoosted = true;
@@ -210,8 +204,8 @@ public class GameGUI : MonoBehaviour
 			{
 				// The multiplier counts groups of six, rounded up, e.g. 13 charges gives "3x" and
 				// 12 gives "2x".
-				int num = (BoostBarsCount + 5) / 6;
-				BoostCountText = RuntimeServices.op_Addition(num, "x");
+				int multiplier = (BoostBarsCount + 5) / 6;
+				BoostCountText = multiplier + "x";
 			}
 			else if (BoostBarsCount > 0 && BoostBarsCount <= 6)
 			{
@@ -258,14 +252,14 @@ public class GameGUI : MonoBehaviour
 				Ragdoll = GameObject.Find("OutlawHelmetRagdoll(Clone)/outlawbiker_character_Reference");
 			}
 		}
-		else if (!(Ragdoll.transform.rigidbody.velocity.magnitude >= 1))
+		else if (Ragdoll.transform.rigidbody.velocity.magnitude < 1)
 		{
 			yield return new WaitForSeconds(2);
 			Time.timeScale = 0.5f;
 			ShowDialog = true;
 			AudioListener.pause = true;
 		}
-		else if (!(Ragdoll.transform.rigidbody.velocity.magnitude < 1) && !(Time.time - StartTime <= 10))
+		else if (Ragdoll.transform.rigidbody.velocity.magnitude >= 1 && Time.time - StartTime > 10)
 		{
 			Time.timeScale = 0.5f;
 			ShowDialog = true;
@@ -309,7 +303,7 @@ public class GameGUI : MonoBehaviour
 	{
 		BonusShowed = true;
 		GameControl.GetInstance().AddCoins(dollars);
-		DollarsToDisplay = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Bonus ", dollars), "$");
+		DollarsToDisplay = "Bonus " + dollars + "$";
 		DrawDollarsLabel = true;
 		ShowDollarsPopup = true;
 	}
@@ -328,7 +322,7 @@ public class GameGUI : MonoBehaviour
 			if (ShowDollarsPopup)
 			{
 				LeanTween.move(DollarRect2, new Vector2(DollarRect3.rect.x, DollarRect3.rect.y), 1f).setEase(LeanTweenType.easeOutQuad);
-				LeanTween.alpha(DollarRect2, 0, 1f).setOnComplete((Action)DollarsAnimFinished);
+				LeanTween.alpha(DollarRect2, 0, 1f).setOnComplete(DollarsAnimFinished);
 				ShowDollarsPopup = false;
 			}
 		}
@@ -338,12 +332,12 @@ public class GameGUI : MonoBehaviour
 		if (ShowDialog)
 		{
 			ShowHUD = false;
-			int num2 = 0;
-			int num3 = GameControl.score;
-			// With no stored best, the current score is written as the best, and num2 stays 0.
+			int bestScore = 0;
+			int score = GameControl.score;
+			// With no stored best, the current score is written as the best, and bestScore stays 0.
 			if (PlayerPrefs.HasKey(GameControl.BEST_SCORE_KEY))
 			{
-				num2 = PlayerPrefs.GetInt(GameControl.BEST_SCORE_KEY);
+				bestScore = PlayerPrefs.GetInt(GameControl.BEST_SCORE_KEY);
 			}
 			else
 			{
@@ -353,9 +347,9 @@ public class GameGUI : MonoBehaviour
 			MainDialog = true;
 			if (MainDialog)
 			{
-				if (num2 < num3)
+				if (bestScore < score)
 				{
-					PlayerPrefs.SetInt(GameControl.BEST_SCORE_KEY, num3);
+					PlayerPrefs.SetInt(GameControl.BEST_SCORE_KEY, score);
 				}
 				// OnGUI runs several times per frame, so the once flag keeps the level-failed flag
 				// and the coin total from being saved more than once.
@@ -378,11 +372,11 @@ public class GameGUI : MonoBehaviour
 	{
 		// The coins from this run are added to the saved lifetime total. The result is shown on
 		// the end screen; the current line shows the score, not the run's coins.
-		int num = GameControl.coins + PlayerPrefs.GetInt(GameControl.COINS_KEY);
-		PlayerPrefs.SetInt(GameControl.COINS_KEY, num);
+		int totalCoins = GameControl.coins + PlayerPrefs.GetInt(GameControl.COINS_KEY);
+		PlayerPrefs.SetInt(GameControl.COINS_KEY, totalCoins);
 		PlayerPrefs.Save();
 		LFCurrCoin.text = GameControl.score.ToString();
-		LF_TotalCoin.text = num.ToString();
+		LF_TotalCoin.text = totalCoins.ToString();
 		print(GameControl.COINS_KEY);
 	}
 
@@ -446,8 +440,8 @@ public class GameGUI : MonoBehaviour
 				}
 				if (BoostBarsCount > 6)
 				{
-					int num = (BoostBarsCount + 5) / 6;
-					BoostCountText = RuntimeServices.op_Addition(num, "x");
+					int multiplier = (BoostBarsCount + 5) / 6;
+					BoostCountText = multiplier + "x";
 				}
 				else if (BoostBarsCount > 0 && BoostBarsCount <= 6)
 				{
@@ -465,30 +459,29 @@ public class GameGUI : MonoBehaviour
 		}
 		// Dots fill from the bottom (Dot1) upward, drawn inside the BoostHudRect group
 		// coordinates.
-		int num2 = BoostBars;
-		if (num2 == 1)
+		if (BoostBars == 1)
 		{
 			GUI.DrawTexture(BoostDot1Rect, BoostDot1Tex);
 		}
-		else if (num2 == 2)
+		else if (BoostBars == 2)
 		{
 			GUI.DrawTexture(BoostDot1Rect, BoostDot1Tex);
 			GUI.DrawTexture(BoostDot2Rect, BoostDot1Tex);
 		}
-		else if (num2 == 3)
+		else if (BoostBars == 3)
 		{
 			GUI.DrawTexture(BoostDot1Rect, BoostDot1Tex);
 			GUI.DrawTexture(BoostDot2Rect, BoostDot1Tex);
 			GUI.DrawTexture(BoostDot3Rect, BoostDot1Tex);
 		}
-		else if (num2 == 4)
+		else if (BoostBars == 4)
 		{
 			GUI.DrawTexture(BoostDot1Rect, BoostDot1Tex);
 			GUI.DrawTexture(BoostDot2Rect, BoostDot1Tex);
 			GUI.DrawTexture(BoostDot3Rect, BoostDot1Tex);
 			GUI.DrawTexture(BoostDot4Rect, BoostDot1Tex);
 		}
-		else if (num2 == 5)
+		else if (BoostBars == 5)
 		{
 			GUI.DrawTexture(BoostDot1Rect, BoostDot1Tex);
 			GUI.DrawTexture(BoostDot2Rect, BoostDot1Tex);
@@ -496,7 +489,7 @@ public class GameGUI : MonoBehaviour
 			GUI.DrawTexture(BoostDot4Rect, BoostDot1Tex);
 			GUI.DrawTexture(BoostDot5Rect, BoostDot1Tex);
 		}
-		else if (num2 == 6)
+		else if (BoostBars == 6)
 		{
 			GUI.DrawTexture(BoostDot1Rect, BoostDot1Tex);
 			GUI.DrawTexture(BoostDot2Rect, BoostDot1Tex);
@@ -508,7 +501,7 @@ public class GameGUI : MonoBehaviour
 		GUI.EndGroup();
 		if (PlayerPrefs.GetInt("isPaused") == 0)
 		{
-			GUI.BeginGroup(new Rect(0.02f * (float)w, 0.12f * (float)h, 250, 200));
+			GUI.BeginGroup(new Rect(0.02f * w, 0.12f * h, 250, 200));
 			Rect rect = new Rect(0, 0, 200, 180);
 			GUI.DrawTexture(rect, SpeedMeterBackground);
 			MainGUI.fontSize = 22;
@@ -518,7 +511,7 @@ public class GameGUI : MonoBehaviour
 			Vector2 pivotPoint = new Vector2(99.5f, 99.5f);
 			// The needle angle is speed*0.78-140 degrees, e.g. 0 km/h gives -140 and 180 gives
 			// about 0 (straight up). The pivot is the dial centre within the 200-pixel dial.
-			GUIUtility.RotateAroundPivot((float)currentSpeed * 0.78f - 140f, pivotPoint);
+			GUIUtility.RotateAroundPivot(currentSpeed * 0.78f - 140f, pivotPoint);
 			// The matrix is read after the rotation, so restoring it does not undo the rotation;
 			// EndGroup follows right after.
 			Matrix4x4 matrix = GUI.matrix;
@@ -526,9 +519,5 @@ public class GameGUI : MonoBehaviour
 			GUI.matrix = matrix;
 			GUI.EndGroup();
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 }
